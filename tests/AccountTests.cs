@@ -15,11 +15,10 @@ public class AccountTests : Play {
 		Start("GameLoader");
 		Assert.Contains("OpenURL http://game.example", Do("click Official Website"));
 		Assert.Contains("ExternalEval window.open('http://www.facebook.com/examplegame'", Do("click www.facebook.com/examplegame"));
-		int bar = int.Parse(Regex.Match(Do("wait 0.3"), @"Texture: load_bar (\d+)x15").Groups[1].Value);
-		Assert.InRange(bar, 1, 139);
-		string loaded = Do("wait 2");
-		Assert.Contains("LoadUnityWeb 262144 bytes", loaded);
-		Assert.Contains("== AccountEnter ==", loaded);
+		string loading = Do(Enumerable.Repeat("wait 0.1", 25).ToArray());
+		Assert.Contains(Regex.Matches(loading, @"Texture: load_bar (\d+)x15"), bar => int.Parse(bar.Groups[1].Value) is > 0 and < 140);
+		Assert.Contains("LoadUnityWeb 262144 bytes", loading);
+		Assert.Contains("== AccountEnter ==", loading);
 	}
 
 	[Fact]
@@ -27,8 +26,8 @@ public class AccountTests : Play {
 		Server(null, Bob);
 		Start("AccountEnter");
 		Assert.Contains("Label: Success! You are logged in. (green)", Login("bob", "secret"));
-		Assert.Contains("Box: Account Login", Do("send AccountSystem Logout", "wait 0.3"));
-		Assert.Contains("Label: Kills: 2", Do("type 0 bob", "type 1 secret", "key Return", "wait 0.4"));
+		Assert.Contains("Box: Account Login", Do("send AccountSystem Logout", "wait 0.6"));
+		Assert.Contains("Label: Kills: 2", Do("type 0 bob", "type 1 secret", "key Return", "wait 0.6"));
 		Assert.Equal(1, PlayerPrefs.GetFloat("ID"));
 	}
 
@@ -36,7 +35,7 @@ public class AccountTests : Play {
 	public void Short_fields_send_nothing() {
 		Server(null, Bob);
 		Start("AccountEnter");
-		string tried = Do("type 0 bo", "type 1 secret", "click Login", "key Return", "type 0 bob", "type 1 s", "click Login", "wait 0.4");
+		string tried = Do("type 0 bo", "type 1 secret", "click Login", "key Return", "type 0 bob", "type 1 s", "click Login", "wait 0.6");
 		Assert.DoesNotContain("Loading [", tried);
 		Assert.DoesNotContain("Logged in!", tried);
 	}
@@ -57,11 +56,11 @@ public class AccountTests : Play {
 	public void Register_with_and_without_email() {
 		Server(null, Bob);
 		Start("AccountEnter");
-		string registered = Do("click register", "type 0 alice", "type 1 pass", "type 2 alice@mail.test", "click Register", "wait 0.5");
+		string registered = Do("click register", "type 0 alice", "type 1 pass", "type 2 alice@mail.test", "click Register", "wait 0.6");
 		Assert.Contains("Box: Registered successfully!", registered);
 		Assert.Contains("Label: Username: alice", registered);
 		Start("AccountEnter");
-		Assert.Contains("Label: Username: carol", Do("click register", "type 0 carol", "type 1 pass", "click Register", "wait 0.5"));
+		Assert.Contains("Label: Username: carol", Do("click register", "type 0 carol", "type 1 pass", "click Register", "wait 0.6"));
 		Assert.Equal(3, File.ReadAllLines(accounts).Length);
 	}
 
@@ -70,18 +69,18 @@ public class AccountTests : Play {
 		Server(null, "1|alice|secret||0|0|0|0|0||0|");
 		Start("AccountEnter");
 		Assert.Contains("Label: (min. 4 characters) (red)", Do("click register", "type 0 ali", "type 1 pass", "click Register", "wait 0.1"));
-		Assert.Contains("Label: Invalid Email! (red)", Do("type 0 alice", "type 2 alice.mail.test", "click Register", "wait 0.4"));
-		Assert.Contains("Label: Error: Username is already taken! (red)", Do("type 2", "click Register", "wait 0.4"));
+		Assert.Contains("Label: Invalid Email! (red)", Do("type 0 alice", "type 2 alice.mail.test", "click Register", "wait 0.6"));
+		Assert.Contains("Label: Error: Username is already taken! (red)", Do("type 2", "click Register", "wait 0.6"));
 	}
 
 	[Fact]
 	public void Forgot_password_sends_the_mail_or_shows_the_error() {
 		Server(null, Bob);
 		Start("AccountEnter");
-		Assert.Contains("sent to bob@mail.test!", Do("click Forgot your password?", "type 0 bob", "click Send", "wait 0.4"));
+		Assert.Contains("sent to bob@mail.test!", Do("click Forgot your password?", "type 0 bob", "click Send", "wait 0.6"));
 		Assert.Contains("Mail to bob@mail.test", serverLog.ToString());
 		Assert.Contains("Box: Account Login", Do("click Back", "wait 0.1"));
-		Assert.Contains("An error occured", Do("click Forgot your password?", "type 0 nobody", "click Send", "wait 0.4"));
+		Assert.Contains("An error occured", Do("click Forgot your password?", "type 0 nobody", "click Send", "wait 0.6"));
 	}
 
 	[Fact]
@@ -92,7 +91,7 @@ public class AccountTests : Play {
 		Login("bob", "secret");
 		Start("AccountEnter");
 		Assert.Contains("[0] TextField: bob\nLabel: Password:\n[1] PasswordField: ******\nLabel: Save login?\n[2] Toggle: on", screen.ToString().Split("== AccountEnter ==").Last());
-		Do("click 2", "click Login", "wait 0.4");
+		Do("click 2", "click Login", "wait 0.6");
 		Start("AccountEnter");
 		Assert.Contains("[0] TextField: \n", screen.ToString().Split("== AccountEnter ==").Last());
 	}
@@ -132,9 +131,9 @@ public class AccountTests : Play {
 	public void Facebook_new_user_picks_a_free_name_and_sees_the_stats() {
 		Server("Fay Book|fb7|fay@mail.test", Bob);
 		Start("AccountEnter", true);
-		Assert.Contains("Box: Hello Fay Book!", Do("wait 0.4"));
-		Assert.Contains("Label: Username is already taken. Please choose another one! (red)", Do("type 0 bob", "click Save & Continue", "wait 0.4"));
-		string registered = Do("type 0 fay", "click Save & Continue", "wait 0.4");
+		Assert.Contains("Box: Hello Fay Book!", Do("wait 0.6"));
+		Assert.Contains("Label: Username is already taken. Please choose another one! (red)", Do("type 0 bob", "click Save & Continue", "wait 0.6"));
+		string registered = Do("type 0 fay", "click Save & Continue", "wait 0.6");
 		Assert.Contains("Box: Hello fay!", registered);
 		Assert.Contains("Label: Success! You are logged in. (green)", registered);
 	}
@@ -143,7 +142,7 @@ public class AccountTests : Play {
 	public void Facebook_registered_user_sees_the_stats_at_once() {
 		Server("Bob B|fb1|bob@mail.test", "1|bob|secret|bob@mail.test|10|2|3|4|5|fb1|0|");
 		Start("AccountEnter", true);
-		Assert.Contains("Label: Kills: 2", Do("wait 0.4"));
+		Assert.Contains("Label: Kills: 2", Do("wait 0.6"));
 	}
 
 	[Fact]

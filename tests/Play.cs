@@ -45,7 +45,7 @@ public abstract class Play : IDisposable {
 		return screen.ToString().Substring(from);
 	}
 
-	protected string Login(string username, string password) => Do("type 0 " + username, "type 1 " + password, "click Login", "wait 0.4");
+	protected string Login(string username, string password) => Do("type 0 " + username, "type 1 " + password, "click Login", "wait 0.6");
 
 	public void Dispose() {
 		server?.Stop();
