@@ -138,7 +138,7 @@ namespace UnityEngine {
 		public static void Log(object message) { Loop.Log("log: " + message); }
 	}
 
-	// The frame loop: Start, Update, invokes, coroutines, OnGUI, then destroys and a scene load.
+	// The frame loop: Start, Update, invokes, coroutines, OnGUI (with input, twice), then destroys and a scene load.
 	static class Loop {
 		internal class Invoke { public MonoBehaviour owner; public string method; public double next; public float rate; }
 		internal class Routine { public MonoBehaviour owner; public IEnumerator body; public object wait; public double since; public int frame; }
@@ -223,6 +223,15 @@ namespace UnityEngine {
 				if (routines.Contains(routine) && Ready(routine) && !Step(routine)) routines.Remove(routine);
 			GUI.Begin();
 			foreach (var behaviour in Live()) Call(behaviour, "OnGUI");
+			// As Unity calls OnGUI for each event: a click, typed text or a key has its own call,
+			// then one more repaints, and the repaint is the screen.
+			if (GUI.target >= 0 || Input.key != null) {
+				GUI.target = -1;
+				GUI.typed = null;
+				Input.key = null;
+				GUI.Begin();
+				foreach (var behaviour in Live()) Call(behaviour, "OnGUI");
+			}
 			foreach (var obj in destroyed.OfType<GameObject>()) Remove(o => o == obj);
 			destroyed.Clear();
 			if (pendingLevel != null) Load(pendingLevel);
