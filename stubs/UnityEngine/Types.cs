@@ -66,20 +66,50 @@ namespace UnityEngine {
 		public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? scroll : axisName == "Mouse X" ? mouseX : 0;
 	}
 
-	// In memory for the run.
+	// Kept in PlayerPrefs.txt in the working directory, a line a key (type, key and value, tab
+	// separated), read at the first use and written at each change, so that they last as Unity's do.
 	public static class PlayerPrefs {
-		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		const string file = "PlayerPrefs.txt";
+		static Dictionary<string, object> prefs;
 
-		static T Get<T>(string key, T defaultValue) => prefs.TryGetValue(key, out var value) && value is T found ? found : defaultValue;
+		static Dictionary<string, object> Prefs() {
+			if (prefs != null) return prefs;
+			prefs = new Dictionary<string, object>();
+			if (File.Exists(file))
+				foreach (var line in File.ReadAllLines(file)) {
+					var part = line.Split('\t', 3);
+					if (part.Length < 3) continue;
+					prefs[part[1]] = part[0] == "int" ? int.Parse(part[2], CultureInfo.InvariantCulture)
+						: part[0] == "float" ? float.Parse(part[2], CultureInfo.InvariantCulture) : (object)part[2];
+				}
+			return prefs;
+		}
+
+		static void Save() {
+			var lines = new List<string>();
+			foreach (var pref in prefs)
+				lines.Add((pref.Value is int ? "int" : pref.Value is float ? "float" : "string") + "\t" + pref.Key + "\t" + string.Format(CultureInfo.InvariantCulture, "{0}", pref.Value));
+			File.WriteAllLines(file, lines);
+		}
+
+		static void Set(string key, object value) {
+			Prefs()[key] = value;
+			Save();
+		}
+
+		static T Get<T>(string key, T defaultValue) => Prefs().TryGetValue(key, out var value) && value is T found ? found : defaultValue;
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
 		public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
 		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static void SetFloat(string key, float value) { prefs[key] = value; }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static void SetString(string key, string value) { Set(key, value); }
+		public static bool HasKey(string key) => Prefs().ContainsKey(key);
+		public static void DeleteKey(string key) { if (Prefs().Remove(key)) Save(); }
+		public static void DeleteAll() {
+			Prefs().Clear();
+			Save();
+		}
 	}
 
 	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
