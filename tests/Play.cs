@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,9 @@ public abstract class Play : IDisposable {
 	Host host;
 
 	protected Play() {
+		// The game's frames sleep on this thread, and the server and the game's requests share its
+		// pool: enough threads that a reply never waits for another to be added.
+		ThreadPool.SetMinThreads(16, 16);
 		PlayerPrefs.DeleteAll();
 	}
 
