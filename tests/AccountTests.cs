@@ -49,6 +49,7 @@ public class AccountTests : Play {
 		string locked = Login("bob", "wrong");
 		Assert.Contains("Label: Error: Username and Password don't match! Please try again (red)", locked);
 		Assert.Contains("Label: You have been banned for 30 seconds due to 6 false logins!", locked);
+		Assert.Contains("[0] TextField: \n", locked);
 		Assert.DoesNotContain("Logged in!", Login("bob", "secret"));
 	}
 
@@ -70,7 +71,9 @@ public class AccountTests : Play {
 		Start("AccountEnter");
 		Assert.Contains("Label: (min. 4 characters) (red)", Do("click register", "type 0 ali", "type 1 pass", "click Register", "wait 0.1"));
 		Assert.Contains("Label: Invalid Email! (red)", Do("type 0 alice", "type 2 alice.mail.test", "click Register", "wait 0.6"));
-		Assert.Contains("Label: Error: Username is already taken! (red)", Do("type 2", "click Register", "wait 0.6"));
+		string taken = Do("type 2", "click Register", "wait 0.6");
+		Assert.Contains("Label: Error: Username is already taken! (red)", taken);
+		Assert.DoesNotContain("FormatException", taken);
 	}
 
 	[Fact]
@@ -90,8 +93,8 @@ public class AccountTests : Play {
 		Do("click 2");
 		Login("bob", "secret");
 		Start("AccountEnter");
-		Assert.Contains("[0] TextField: bob\nLabel: Password:\n[1] PasswordField: ******\nLabel: Save login?\n[2] Toggle: on", screen.ToString().Split("== AccountEnter ==").Last());
-		Do("click 2", "click Login", "wait 0.6");
+		Assert.Contains("[0] TextField: bob\nLabel: Password:\n[1] PasswordField: \nLabel: Save login?\n[2] Toggle: on", screen.ToString().Split("== AccountEnter ==").Last());
+		Do("click 2", "type 1 secret", "click Login", "wait 0.6");
 		Start("AccountEnter");
 		Assert.Contains("[0] TextField: \n", screen.ToString().Split("== AccountEnter ==").Last());
 	}

@@ -89,6 +89,8 @@ public class CheatProtection : MonoBehaviour {
 		yield return NE ;
 	
 		if (NE.error != null) {
+			print(NE.error);
+			reporting = false;
 			}
 		}
 
@@ -104,7 +106,7 @@ public class CheatProtection : MonoBehaviour {
 
 		if (!reporting){
 			
-			// The report is sent at most once per component because reporting stays true, but
+			// The report is sent once per component, as reporting stays true unless it fails, but
 			// every call still restarts the kick.
 			StartCoroutine( ReportCheater((float)PlayerPrefs.GetFloat("ID"), PhotonNetwork.player.name));
 			}

@@ -4,8 +4,8 @@ using System.Collections;
 [System.Serializable]
 public class AccountSystem : MonoBehaviour {
 	
-	public string RegisterPhpURL = "http://accounts.example/register2.php";
-	public string LoginPhpURL = "http://accounts.example/login2.php";
+	public string RegisterPhpURL = "https://accounts.example/register2.php";
+	public string LoginPhpURL = "https://accounts.example/login2.php";
 	public string LogoutPhpURL = "http://accounts.example/logout.php";
 	public string CheckEmailURL = "http://accounts.example/CheckEmail.php";
 	public string NewPassURL = "http://accounts.example/SendNewPassword.php";
@@ -617,6 +617,7 @@ public class AccountSystem : MonoBehaviour {
 		GameObject.Find("GameManager").SendMessage("QuitLoadingWindow");
 		if (w.error != null) {
 			print(w.error);
+			w.Dispose();
 			data_player = "Error: Could not connect to server. Please try again later!";
 			
 		}
@@ -625,6 +626,7 @@ public class AccountSystem : MonoBehaviour {
 			data_player = w.text;
 			w.Dispose();
 			
+			if(!data_player.StartsWith("Error")){
 			var pos = data_player.Split("|"[0]);
 			
 			UserID = float.Parse(pos[0]);
@@ -637,6 +639,7 @@ public class AccountSystem : MonoBehaviour {
 			LoggedIn = bool.Parse(pos[7]);
 			PlayerPrefs.SetFloat("ID", float.Parse(pos[0]));
 			PlayerPrefs.SetString("USERNAME", pos[1]);
+			}
 			}
 		
 		if(LoggedIn == LoggedInAlready)
@@ -717,6 +720,7 @@ public class AccountSystem : MonoBehaviour {
 		GameObject.Find("GameManager").SendMessage("QuitLoadingWindow");
 		if (x.error != null) {
 			print(x.error);
+			x.Dispose();
 			data_player = "Error: Could not connect to server. Please try again later!";
 		}
 		else {
@@ -733,6 +737,7 @@ public class AccountSystem : MonoBehaviour {
 		StartCoroutine(BanPlayerForSeconds(seco));
 		}
 		}
+		else {
 		
 			
 			var pos = data_player.Split("|"[0]);
@@ -751,7 +756,7 @@ public class AccountSystem : MonoBehaviour {
 			{
 				PlayerPrefs.SetString("saveLoginData", "save");
 				PlayerPrefs.SetString("SavedUsername", PlayerUsername);
-				PlayerPrefs.SetString("SavedPassword", PlayerPassword);
+				PlayerPrefs.DeleteKey("SavedPassword");
 			}
 			else
 			{
@@ -790,6 +795,7 @@ public class AccountSystem : MonoBehaviour {
 				isBanned = false;
 			LoggedIn = bool.Parse(pos[7]);
 			}
+		}
 		}
 		if(LoggedIn == LoggedInAlready && isBanned == false)
 		PlayerPrefs.SetFloat("ID", UserID);
@@ -835,6 +841,7 @@ public class AccountSystem : MonoBehaviour {
 		GameObject.Find("GameManager").SendMessage("QuitLoadingWindow");
 		if (x.error != null) {
 			print(x.error);
+			x.Dispose();
 			data_player_pass = "Error: Could not connect to server. Please try again later!";
 			PassRestoredMessage = data_player_pass;
 		}
@@ -860,6 +867,7 @@ public class AccountSystem : MonoBehaviour {
 		GameObject.Find("GameManager").SendMessage("QuitLoadingWindow");
 		if (x.error != null) {
 			print(x.error);
+			x.Dispose();
 			FB_UsernameErrorMessage = "Could not connect to server. Please try again.";
 		}
 		else {
@@ -902,6 +910,7 @@ public class AccountSystem : MonoBehaviour {
 		GameObject.Find("GameManager").SendMessage("QuitLoadingWindow");
 		if (x.error != null) {
 			print(x.error);
+			x.Dispose();
 			FB_ConnectErrorMessage = "There is an error when connecting to your Facebook account. Please refresh the page.";
 		}
 		else {

@@ -3,8 +3,8 @@ using System.Collections;
 
 public class GameLoader : MonoBehaviour {
  
- public string RegisterPhpURL="http://accounts.example/register2.php";//URL to register
- public string LoginPhpURL="http://accounts.example/login2.php";//URL to login
+ public string RegisterPhpURL="https://accounts.example/register2.php";//URL to register
+ public string LoginPhpURL="https://accounts.example/login2.php";//URL to login
  public string LogoutPhpURL="http://accounts.example/logout.php";//URL to logout
  public string CheckEmailURL="http://accounts.example/CheckEmail.php";//URL to check email
  public string NewPassURL="http://accounts.example/SendNewPassword.php";//URL for send new password
@@ -152,6 +152,7 @@ public class GameLoader : MonoBehaviour {
 		 if (w.error != null) {//if there is an error, possibly due to no internet connection
 		 
 		      print (w.error);
+		      w.Dispose();
 		      data_player = "Error: Could not connect to server. Please try again later!";
 		       
 		  }
@@ -165,6 +166,7 @@ public class GameLoader : MonoBehaviour {
 			  data_player=w.text;
 			  w.Dispose();
 	            
+	            if(!data_player.StartsWith("Error")){
 	            string[] pos = data_player.Split("|"[0]);//seperate for different values from server
 	           
 	  UserID = float.Parse(pos[0]);
@@ -178,6 +180,7 @@ public class GameLoader : MonoBehaviour {
 
       PlayerPrefs.SetFloat("ID", float.Parse(pos[0]));
       PlayerPrefs.SetString("USERNAME", pos[1]);
+      }
        
   		}
         if(LoggedIn==true) PlayerPrefs.SetFloat("ID", UserID);
@@ -269,6 +272,7 @@ public IEnumerator Login() {
 		 if (x.error != null) {//if there is an error, possibly due to no internet connection
 		 
 		      print (x.error);
+		      x.Dispose();
 		      data_player = "Error: Could not connect to server. Please try again later!";
 		       
 		       
@@ -290,6 +294,7 @@ public IEnumerator Login() {
 							StartCoroutine(BanPlayerForSeconds(seco));
 					 }
 				}
+				else{
 	            
 	            string[] pos = data_player.Split("|"[0]);//seperate for different values from server
 	           
@@ -308,7 +313,7 @@ public IEnumerator Login() {
       if(saveLoginData==true){
       		PlayerPrefs.SetString("saveLoginData","save");
       		PlayerPrefs.SetString("SavedUsername",PlayerUsername);
-      		PlayerPrefs.SetString("SavedPassword",PlayerPassword);
+      		PlayerPrefs.DeleteKey("SavedPassword");
       		
       }else{
       		PlayerPrefs.DeleteKey("saveLoginData");
@@ -322,6 +327,7 @@ public IEnumerator Login() {
       }else{
       		isBanned=false;
       		LoggedIn=System.Convert.ToBoolean(pos[7]);
+      }
       }
        
   		}
@@ -373,6 +379,7 @@ public IEnumerator Login() {
 		 if (x.error != null) {//if there is an error, possibly due to no internet connection
 		 
 		      print (x.error);
+		      x.Dispose();
 		      data_player_pass = "Error: Could not connect to server. Please try again later!";
 		       PassRestoredMessage =data_player_pass;
 		       
