@@ -84,12 +84,12 @@ public class CheatProtection : MonoBehaviour {
 		form.AddField("id", id.ToString());
 		form.AddField("username", username);
 		
-		WWW NE = new WWW (ReportCheaterURL, form);
+		WWW www = new WWW (ReportCheaterURL, form);
 		
-		yield return NE ;
+		yield return www ;
 	
-		if (NE.error != null) {
-			print(NE.error);
+		if (www.error != null) {
+			print(www.error);
 			reporting = false;
 			}
 		}
@@ -108,7 +108,7 @@ public class CheatProtection : MonoBehaviour {
 			
 			// The report is sent once per component, as reporting stays true unless it fails, but
 			// every call still restarts the kick.
-			StartCoroutine( ReportCheater((float)PlayerPrefs.GetFloat("ID"), PhotonNetwork.player.name));
+			StartCoroutine( ReportCheater(PlayerPrefs.GetFloat("ID"), PhotonNetwork.player.name));
 			}
 
 		reporting = true;		
