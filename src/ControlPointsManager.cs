@@ -53,16 +53,16 @@ public class ControlPointsManager : MonoBehaviour {
 			if ((int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] < 0) {
 
 				// Bar width is |score| / 20 of 150 px. For example, a score of -10 gives 0.5 * 150
-				// = 75 px, and tempA is negated because it is negative.
-				float 			tempA 				= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] / 20f;
+				// = 75 px, and scoreFraction is negated because it is negative.
+				float 			scoreFraction 		= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] / 20f;
 				
-				GUI.DrawTexture(new Rect(Screen.width/2 - 75 , 102, -tempA * 150, 5), progressBarFull);
+				GUI.DrawTexture(new Rect(Screen.width/2 - 75 , 102, -scoreFraction * 150, 5), progressBarFull);
 
 			} else if ((int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] > 0) {
 				
-				float 			tempB 				= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] / 20f;
+				float 			scoreFraction 		= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"] / 20f;
 				
-				GUI.DrawTexture(new Rect(Screen.width/2 - 75 , 102, tempB * 150, 5), progressBarFull);
+				GUI.DrawTexture(new Rect(Screen.width/2 - 75 , 102, scoreFraction * 150, 5), progressBarFull);
 			}
 			
 			GUI.color 		= Color.white;
@@ -95,9 +95,8 @@ public class ControlPointsManager : MonoBehaviour {
 	}
 	
 	void IamInBase(){
-		int 							myScore 		= 0;
 		// The cast needs the property to exist as an int for this base name, or it throws.
-		myScore 						= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"];
+		int 							myScore 		= (int)PhotonNetwork.room.customProperties[CPMyCurrentBase + "Score"];
 
 		// With fewer than two players the score is left unchanged and the waiting message is
 		// shown.
@@ -109,8 +108,8 @@ public class ControlPointsManager : MonoBehaviour {
 					if (myScore < 20) {
 						myScore ++;
 						
-						ExitGames.Client.Photon.Hashtable cPointA 		= new ExitGames.Client.Photon.Hashtable(){{CPMyCurrentBase + "Score", myScore}};
-						PhotonNetwork.room.SetCustomProperties(cPointA);
+						ExitGames.Client.Photon.Hashtable newScore 		= new ExitGames.Client.Photon.Hashtable(){{CPMyCurrentBase + "Score", myScore}};
+						PhotonNetwork.room.SetCustomProperties(newScore);
 						
 						// Each step that moves the score also gives this player one point,
 						// whichever direction it moves.
@@ -169,8 +168,8 @@ public class ControlPointsManager : MonoBehaviour {
 					if (myScore > -20) {
 						myScore --;
 						
-						ExitGames.Client.Photon.Hashtable cPointA 		= new ExitGames.Client.Photon.Hashtable(){{CPMyCurrentBase + "Score", myScore}};
-						PhotonNetwork.room.SetCustomProperties(cPointA);
+						ExitGames.Client.Photon.Hashtable newScore 		= new ExitGames.Client.Photon.Hashtable(){{CPMyCurrentBase + "Score", myScore}};
+						PhotonNetwork.room.SetCustomProperties(newScore);
 						
 						int playerPoints 							= (int)PhotonNetwork.player.customProperties["Points"];
 						playerPoints ++;
