@@ -578,8 +578,7 @@ public class AccountSystem : MonoBehaviour {
 							ForgotPass = true;
 						}
 						if(LoginDisabled == true){
-						int banSeconds;
-						banSeconds = ErrorPoints * 5;
+						int banSeconds = ErrorPoints * 5;
 						GUI.Label(new Rect(15,290,270,50), "You have been banned for " + banSeconds + " seconds due to " + ErrorPoints + " false logins!");
 						}
 				   }
@@ -606,7 +605,6 @@ public class AccountSystem : MonoBehaviour {
 	}	
 	
 	public virtual IEnumerator Register() {		
-		bool LoggedInAlready = true;
 		WWWForm form = new WWWForm();
 		form.AddField("username", PlayerUsername);
 		form.AddField("password", PlayerPassword);
@@ -642,7 +640,7 @@ public class AccountSystem : MonoBehaviour {
 			}
 			}
 		
-		if(LoggedIn == LoggedInAlready)
+		if(LoggedIn == true)
 		PlayerPrefs.SetFloat("ID", UserID);
 		
 		//ResetInputs
@@ -710,7 +708,6 @@ public class AccountSystem : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator Login() {
-		var LoggedInAlready = true;
 		WWWForm form = new WWWForm();
 		form.AddField("username", PlayerUsername);
 		form.AddField("password", PlayerPassword);
@@ -732,9 +729,7 @@ public class AccountSystem : MonoBehaviour {
 		if(data_player == "Error: Username and Password don't match! Please try again"){
 		ErrorPoints++;
 		if(ErrorPoints > 5){
-		int seco;
-		seco = ErrorPoints * 5;
-		StartCoroutine(BanPlayerForSeconds(seco));
+		StartCoroutine(BanPlayerForSeconds(ErrorPoints * 5));
 		}
 		}
 		else {
@@ -767,25 +762,19 @@ public class AccountSystem : MonoBehaviour {
 			
 			if(float.Parse(pos[8]) == 1){
 				isBanned = true;
-				int displayHours;
 				if(int.Parse(pos[9]) >= 86400 && int.Parse(pos[9]) < 172800){
-				displayHours = int.Parse(pos[9]) / 86400;
-				isBannedUntil = displayHours;
+				isBannedUntil = int.Parse(pos[9]) / 86400;
 				isBannedhrsmins = "day";
 				}
 				else if(int.Parse(pos[9]) >= 172800){
-				displayHours = int.Parse(pos[9]) / 86400;
-				isBannedUntil = displayHours;
+				isBannedUntil = int.Parse(pos[9]) / 86400;
 				isBannedhrsmins = "days";
 				}
 				else {
-				displayHours = int.Parse(pos[9]) / 3600 % 24;
-				isBannedUntil = displayHours;
+				isBannedUntil = int.Parse(pos[9]) / 3600 % 24;
 				isBannedhrsmins = "hrs";
-				if(displayHours == 0){
-					int displayMinutes;
-					displayMinutes = int.Parse(pos[9]) / 60 % 60;
-					isBannedUntil = displayMinutes;
+				if(isBannedUntil == 0){
+					isBannedUntil = int.Parse(pos[9]) / 60 % 60;
 					isBannedhrsmins = "mins";
 				}
 				}
@@ -797,7 +786,7 @@ public class AccountSystem : MonoBehaviour {
 			}
 		}
 		}
-		if(LoggedIn == LoggedInAlready && isBanned == false)
+		if(LoggedIn == true && isBanned == false)
 		PlayerPrefs.SetFloat("ID", UserID);
 		if(isBanned == true)
 		data_player = "This Account is banned! Reason: " + isBannedReason + ". Time left: " + isBannedUntil + " " + isBannedhrsmins;
@@ -973,9 +962,7 @@ public class AccountSystem : MonoBehaviour {
 			float ID = PlayerPrefs.GetFloat("ID", 0);
 			WWWForm form = new WWWForm();
 			form.AddField("ID", ""+ID);
-			WWW wa;
-			
-			wa = new WWW(LogoutPhpURL, form);
+			WWW wa = new WWW(LogoutPhpURL, form);
 			yield return wa;
 			
 			if (wa.error != null) 

@@ -190,9 +190,9 @@ public class GameLoader : MonoBehaviour {
         PlayerEmail=System.String.Empty;
         
         
-        //2a. Check Options
+        //Check Options
 
-		//0.Query quality & FPS
+		//Query quality & FPS
 		qualityint=PlayerPrefs.GetInt("qualityint");
 		
 		
@@ -228,7 +228,7 @@ public class GameLoader : MonoBehaviour {
 			PlayerPrefs.SetInt("qualityint",(3));
 		}
 		
-		//1.Query volume
+		//Query volume
 		bool checkvol=PlayerPrefs.HasKey ("Game_Volume");
 		
 		if(checkvol==true){}
@@ -289,9 +289,7 @@ public IEnumerator Login() {
 			 if(data_player=="Error: Username and Password don't match! Please try again"){
 					ErrorPoints=ErrorPoints+1;
 					if(ErrorPoints>5){
-							int seco;
-							seco=ErrorPoints*5;
-							StartCoroutine(BanPlayerForSeconds(seco));
+							StartCoroutine(BanPlayerForSeconds(ErrorPoints*5));
 					 }
 				}
 				else{
